@@ -87,7 +87,6 @@ namespace ElleLia.VF.Interaction.Logic
 
             _movementManager.OnJumped += MovementJumpedHandler;
 
-            _animatorManager.Events.OnAnimationEvent += AnimationEventHandler;
             // This lambda is never removed in DisposeElement.
             _animatorManager.OnAnimationEnded += _ => _isInAnimation = false;
         }
@@ -248,6 +247,8 @@ namespace ElleLia.VF.Interaction.Logic
             // A null task means nothing played, so the busy flag stays unset.
             if (animationTask == null) return;
             animationTask.Ended(() => _isInAnimation = false);
+            // Each fallback animation's event may start the interaction once.
+            _animatorManager.Events.OnAnimationEvent += AnimationEventHandler;
             _isInAnimation = true;
         }
 
@@ -288,8 +289,7 @@ namespace ElleLia.VF.Interaction.Logic
 
         private void AnimationEventHandler(string p_eventName)
         {
-            // Unsubscribes after the first event so one animation starts at most one interaction;
-            // it is never subscribed again here.
+            // Unsubscribes after the first event so one animation starts at most one interaction.
             _animatorManager.Events.OnAnimationEvent -= AnimationEventHandler;
             TryStartInteraction(true);
         }
