@@ -24,7 +24,11 @@ namespace Example
             InteractionDefinitionSO stuckDefinition = DemoScene.Fill(DemoScene.Definition("Chest_Definition", InteractionInput.Normal), "InteractionAvailable", false, "UnavailabilityLocalizedText", new LocalizedString("stuck"));
             scene.AddInteractable(scene.AddObject("Chest", new Vector3(-1.5f, 0, 0)), false, stuckDefinition);
             scene.AddInteractable(scene.AddObject("Barrel", new Vector3(0, 0, -1.5f)), false, DemoScene.Fill(DemoScene.Definition("Barrel_Definition", InteractionInput.Normal), "InteractionAvailable", false));
+            scene.AddInteractable(scene.AddObject("Safe", new Vector3(1.2f, 0, -1.2f)), false, DemoScene.Definition("Safe_Definition", InteractionInput.Normal));
+            scene.AddObject("Wall", new Vector3(0.6f, 0, -0.6f), DemoScene.WALL_LAYER);
             TextMeshProUGUI promptText = scene.Panel.GetReference<TextMeshProUGUI>("Prompt Text");
+            int starts = 0;
+            scene.Interaction.OnStartInteraction += (_, _) => starts++;
 
             Console.WriteLine("1. Scene service: the key of each input");
             foreach (InteractionInput input in Enum.GetValues<InteractionInput>())
@@ -32,7 +36,10 @@ namespace Example
                 Console.WriteLine($"   {input}: {scene.InteractionScene.GetInputBindingString(input) ?? "null"}");
             }
 
-            Console.WriteLine("2. Aim and selection, 7. prompt: looking at the lever");
+            Console.WriteLine("2. Aim and selection, 7. prompt: looking at a safe behind a wall, then at the lever");
+            scene.Look(new Vector3(1, 0, -1));
+            scene.Frames();
+            Console.WriteLine($"   selected: {scene.Interaction.SelectedInteractable?.InteractableName ?? "nothing"}");
             scene.Look(new Vector3(0, 0, 1));
             scene.Frames();
             Console.WriteLine($"   selected: {scene.Interaction.SelectedInteractable?.InteractableName}, prompt: \"{promptText.text}\", panel shown: {scene.Panel.gameObject.activeSelf}");
@@ -48,8 +55,10 @@ namespace Example
             scene.Look(new Vector3(1, 0, 0));
             scene.Frames();
             scene.Input.GameplayInputLayout.Interaction.Perform();
-            Console.WriteLine($"   crate, delayed: started {crate.UseCount == 0 && scene.Interaction.CurrentInteraction?.IsDelayed == false}");
-            scene.Frames(8);
+            Console.WriteLine($"   crate: delayed {scene.Interaction.CurrentInteraction.IsDelayed}, uses started {starts}");
+            scene.Frames(2);
+            Console.WriteLine($"   released: uses started {starts}");
+            scene.Frames(6);
             Console.WriteLine($"   crate uses after the delay and the work: {crate.UseCount}");
 
             Console.WriteLine("5. Blocking the lever, then unlocking it");
