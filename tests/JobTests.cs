@@ -141,7 +141,7 @@ namespace Tests
             Assert.True(scene.Camera.IsFocusEffectOn);
             scene.Frames(11);
             Assert.Equal(97.8f, scene.Stamina.Value, 3);
-            scene.Input.GameplayInputLayout.ToggleFocusMode.Perform();
+            scene.Focus.DisableFocus();
             Assert.False(focus);
             Assert.False(scene.Camera.IsFocusEffectOn);
         }
