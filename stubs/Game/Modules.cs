@@ -64,11 +64,9 @@ namespace ElleLia.VF.Notification.Logic
         public NonRepeatingNotification(string p_text, Sprite p_icon)
         {
             Text = p_text;
-            Icon = p_icon;
         }
 
         public string Text { get; }
-        public Sprite Icon { get; }
     }
 
     public interface INotificationSceneManager : ILogicManager<ISceneContainer>
