@@ -131,7 +131,7 @@ namespace Example
 
         /// <summary>
         /// Sets serialized fields by name, as the engine's asset loading does, properties'
-        /// backing fields included.
+        /// backing fields included; like the engine, it leaves readonly fields at their defaults.
         /// </summary>
         public static T Fill<T>(T p_target, params object[] p_fields)
         {
@@ -144,7 +144,7 @@ namespace Example
                     field = type.GetField((string)p_fields[i], flags) ?? type.GetField($"<{p_fields[i]}>k__BackingField", flags);
                 }
 
-                field.SetValue(p_target, p_fields[i + 1]);
+                if (!field.IsInitOnly) field.SetValue(p_target, p_fields[i + 1]);
             }
 
             return p_target;

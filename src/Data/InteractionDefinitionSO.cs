@@ -25,13 +25,13 @@ namespace ElleLia.VF.Interaction.Data
         [field:SerializeField] public InteractionInput[] Inputs { get; private set; }
         [SerializeField] private LocalizedString[] _interactionLocalizedTexts;
 
-        [field:SerializeField] public bool InteractionAvailable { get; } = true;
+        [field:SerializeField] public bool InteractionAvailable { get; private set; } = true;
 
         [field: SerializeField] public bool ResetMovement { get; private set; }
 
-        [field: SerializeField] public int Priority { get; }
+        [field: SerializeField] public int Priority { get; private set; }
 
-        [field: SerializeField] public LocalizedString UnavailabilityLocalizedText { get; }
+        [field: SerializeField] public LocalizedString UnavailabilityLocalizedText { get; private set; }
 
 
         [field: SerializeField] public bool Repeatable { get; private set; }
