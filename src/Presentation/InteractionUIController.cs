@@ -53,9 +53,8 @@ namespace ElleLia.VF.Interaction.Presentation
         }
         private void HandleInteractionFinish(IInteractableObjectManager p_interactable, RaycastHit p_hit)
         {
-            // Cleared first so the refresh below does not disable the current subcontroller; it is
-            // set again to whichever one matches the finished state.
-            _lastController = null;
+            // The refresh below disables the shown subcontroller only if the finished state maps
+            // to another one.
             UpdatePanel();
             // Unsubscribe after the final refresh, since UpdatePanel returns early once
             // _interactable is null.
