@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Input.Logic;
 using ElleLia.VF.Interaction.Data;
 using Example;
@@ -89,6 +90,9 @@ namespace Tests
             Assert.Equal((1, 0, 1), (started, finished, scene.Interaction.CommandIndex));
             scene.Frames(6);
             Assert.Equal((1, 1, 1), (started, finished, lever.UseCount));
+            ((ObjectContainer)scene.Player).Dispose();
+            scene.Input.GameplayInputLayout.HoldInteraction.Perform();
+            Assert.False(scene.Interaction.IsHolding);
         }
 
         [Fact]

@@ -50,11 +50,11 @@ namespace Tests
             Assert.Null(Select(scene, new Vector3(1, 0, 0)));
             Assert.Same(held, Select(scene, new Vector3(-1, 0, 0)));
             Assert.Same(shelf[1], Select(scene, new Vector3(0, 0, -1)));
-            Assert.Same(shelf[1], Select(scene, new Vector3(0, 1, 0)));
+            Assert.Null(Select(scene, new Vector3(0, 1, 0)));
         }
 
         [Fact]
-        public void NothingStartsForAnUnlistedInputWhilePausedAirborneJumpingBusyOrUnavailable()
+        public void NothingStartsForAnUnlistedInputWhilePausedAirborneJumpingVetoedBusyOrUnavailable()
         {
             DemoScene scene = SceneWithLever(out InteractableObjectManager lever);
             GameplayInputLayout input = scene.Input.GameplayInputLayout;
@@ -71,6 +71,10 @@ namespace Tests
             scene.Movement.IsJumping = true;
             input.Interaction.Perform();
             scene.Movement.IsJumping = false;
+            bool veto = true;
+            scene.Interaction.OnCanStartInteraction += () => !veto;
+            input.Interaction.Perform();
+            veto = false;
             Assert.Equal(0, started);
 
             scene.Look(Up);

@@ -66,6 +66,7 @@ namespace ElleLia.VF.Interaction.Logic
 
         private IInteractableObjectManager _selectedInteractableManager;
         private IInteractableObjectManager _rawSelectedInteractableManager;
+        private Action _unsubscribeInput;
         
         public InteractionPlayerManager(IObjectContainer p_container, InteractionObjectConfigSO p_config) : base(p_container, p_config)
         {
@@ -87,8 +88,7 @@ namespace ElleLia.VF.Interaction.Logic
 
             _movementManager.OnJumped += MovementJumpedHandler;
 
-            // This lambda is never removed in DisposeElement.
-            _animatorManager.OnAnimationEnded += _ => _isInAnimation = false;
+            _animatorManager.OnAnimationEnded += AnimationEndedHandler;
         }
 
         public void DisposeElement()
@@ -96,23 +96,35 @@ namespace ElleLia.VF.Interaction.Logic
             CanInteract = null;
             _movementManager.OnJumped -= MovementJumpedHandler;
             _animatorManager.Events.OnAnimationEvent -= AnimationEventHandler;
+            _animatorManager.OnAnimationEnded -= AnimationEndedHandler;
+            _unsubscribeInput?.Invoke();
+            _unsubscribeInput = null;
         }
 
         private void InitializeInput()
         {
-            _inputSceneManager.GameplayInputLayout.Interaction.OnPerformed += () => InputPerformedHandler(InteractionInput.Normal);
-            _inputSceneManager.GameplayInputLayout.HoldInteraction.OnPerformed += () => InputPerformedHandler(InteractionInput.HoldNormal);
-            _inputSceneManager.GameplayInputLayout.InteractionAlternative.OnPerformed += () => InputPerformedHandler(InteractionInput.Alternative);
-            _inputSceneManager.GameplayInputLayout.HoldInteractionAlternative.OnPerformed += () => InputPerformedHandler(InteractionInput.HoldAlternative);
-            _inputSceneManager.GameplayInputLayout.InteractionUseTool.OnPerformed += () => InputPerformedHandler(InteractionInput.ToolInHand);
-            _inputSceneManager.GameplayInputLayout.HoldInteractionUseTool.OnPerformed += () => InputPerformedHandler(InteractionInput.HoldToolInHand);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.Interaction, InteractionInput.Normal);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.HoldInteraction, InteractionInput.HoldNormal);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.InteractionAlternative, InteractionInput.Alternative);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.HoldInteractionAlternative, InteractionInput.HoldAlternative);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.InteractionUseTool, InteractionInput.ToolInHand);
+            SubscribeInput(_inputSceneManager.GameplayInputLayout.HoldInteractionUseTool, InteractionInput.HoldToolInHand);
+        }
 
-            _inputSceneManager.GameplayInputLayout.Interaction.OnCanceled += () => InputCanceledHandler(InteractionInput.Normal);
-            _inputSceneManager.GameplayInputLayout.HoldInteraction.OnCanceled += () => InputCanceledHandler(InteractionInput.HoldNormal);
-            _inputSceneManager.GameplayInputLayout.InteractionAlternative.OnCanceled += () => InputCanceledHandler(InteractionInput.Alternative);
-            _inputSceneManager.GameplayInputLayout.HoldInteractionAlternative.OnCanceled += () => InputCanceledHandler(InteractionInput.HoldAlternative);
-            _inputSceneManager.GameplayInputLayout.InteractionUseTool.OnCanceled += () => InputCanceledHandler(InteractionInput.ToolInHand);
-            _inputSceneManager.GameplayInputLayout.HoldInteractionUseTool.OnCanceled += () => InputCanceledHandler(InteractionInput.HoldToolInHand);
+        /// <summary>
+        /// Keeps the handlers so DisposeElement can take them off the scene's controllers again.
+        /// </summary>
+        private void SubscribeInput(InputController p_controller, InteractionInput p_input)
+        {
+            Action performed = () => InputPerformedHandler(p_input);
+            Action canceled = () => InputCanceledHandler(p_input);
+            p_controller.OnPerformed += performed;
+            p_controller.OnCanceled += canceled;
+            _unsubscribeInput += () =>
+            {
+                p_controller.OnPerformed -= performed;
+                p_controller.OnCanceled -= canceled;
+            };
         }
 
         public void TickElement()
@@ -140,8 +152,13 @@ namespace ElleLia.VF.Interaction.Logic
 
             if (_selectedInteractableManager != _rawSelectedInteractableManager)
             {
-                // If the new target can't be shown, the old selection is kept rather than cleared.
-                if (!_rawSelectedInteractableManager.CanBeSelected || !OnCanShowInteraction.InvokeAllMembers(_rawSelectedInteractableManager.InteractionDefinition)) return;
+                // If the new target can't be shown, the old selection is cleared as when nothing is hit.
+                if (!_rawSelectedInteractableManager.CanBeSelected || !OnCanShowInteraction.InvokeAllMembers(_rawSelectedInteractableManager.InteractionDefinition))
+                {
+                    if (_selectedInteractableManager != null) OnUnselectInteractable?.Invoke();
+                    _selectedInteractableManager = null;
+                    return;
+                }
                 if (_selectedInteractableManager != null) OnUnselectInteractable?.Invoke();
                 _selectedInteractableManager = _rawSelectedInteractableManager;
                 OnSelectInteractable?.Invoke(_selectedInteractableManager, _currentRaycastHit);
@@ -164,11 +181,11 @@ namespace ElleLia.VF.Interaction.Logic
             // True when some OnCanStartInteraction member returns false; with no subscribers it is
             // false.
             bool canStart = CheckCanStartInteraction();
-            // With a valid selection it starts only if the current input is in the definition's
-            // Inputs, and it never falls through to the fallback animation.
+            // With a valid selection it starts only if nothing vetoes it and the current input is in
+            // the definition's Inputs, and it never falls through to the fallback animation.
             if (_selectedInteractableManager != null && _selectedInteractableManager.CanBeSelected)
             {
-                if (CheckSelectedInteractableInteraction()) TryStartInteraction();
+                if (!canStart && CheckSelectedInteractableInteraction()) TryStartInteraction();
                 return;
             }
             if (canStart)
@@ -292,6 +309,11 @@ namespace ElleLia.VF.Interaction.Logic
             // Unsubscribes after the first event so one animation starts at most one interaction.
             _animatorManager.Events.OnAnimationEvent -= AnimationEventHandler;
             TryStartInteraction(true);
+        }
+
+        private void AnimationEndedHandler(AnimationActionSO p_animation)
+        {
+            _isInAnimation = false;
         }
 
         private void MovementJumpedHandler()
