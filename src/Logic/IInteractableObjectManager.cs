@@ -19,7 +19,7 @@ namespace ElleLia.VF.Interaction.Logic
         /// <summary>
         /// Returns false when no interaction could be created from this hit.
         /// </summary>
-        bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hitData, out Interaction p_interaction);
+        bool TryCreateInteraction(IInteractionObjectManager p_instigator, RaycastHit p_hitData, out Interaction p_interaction);
         void AssignToInteraction();
     } 
 }

@@ -55,9 +55,9 @@ namespace ElleLia.VF.Interaction.Logic
             p_interactable = null;
             // Cast against everything except the ignore layers, so the first thing hit can be a
             // wall that hides an interactable behind it.
-            int layersMASK = ~(int)_sceneManager.Config.InteractionIgnoreLayers;
+            int layerMask = ~(int)_sceneManager.Config.InteractionIgnoreLayers;
             // The 0.05 radius gives the aim some slack on thin objects.
-            if (!Physics.SphereCast(RaycastOrigin, 0.05f, RaycastDir, out p_raycastHit, RaycastDistance, layersMASK)) return false;
+            if (!Physics.SphereCast(RaycastOrigin, 0.05f, RaycastDir, out p_raycastHit, RaycastDistance, layerMask)) return false;
 
             var t = p_raycastHit.transform;
             // The first thing hit must itself be on an interaction layer; anything else in front
@@ -153,7 +153,7 @@ namespace ElleLia.VF.Interaction.Logic
                 }
                 else
                 {
-                    AssingCurrentInteractionEvents(p_interactable, p_hit);
+                    AssignCurrentInteractionEvents(p_interactable, p_hit);
                     CurrentInteraction.StartInteraction();
                 }
                 return true;
@@ -161,7 +161,7 @@ namespace ElleLia.VF.Interaction.Logic
             return false;
         }
 
-        private void AssingCurrentInteractionEvents(IInteractableObjectManager p_interactable, RaycastHit p_hit)
+        private void AssignCurrentInteractionEvents(IInteractableObjectManager p_interactable, RaycastHit p_hit)
         {
             // Added on every start, which is safe because Interaction clears its listeners after
             // firing them.
@@ -177,7 +177,7 @@ namespace ElleLia.VF.Interaction.Logic
         private IEnumerator StartInteractionCoroutine(IInteractableObjectManager p_interactable, RaycastHit p_hit)
         {
             while (CurrentInteraction.IsDelayed ) yield return null;
-            AssingCurrentInteractionEvents(p_interactable, p_hit);
+            AssignCurrentInteractionEvents(p_interactable, p_hit);
             CurrentInteraction.StartInteraction();
         }
 

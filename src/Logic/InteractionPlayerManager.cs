@@ -180,15 +180,15 @@ namespace ElleLia.VF.Interaction.Logic
             _isFromRepeating = p_fromRepeating;
             // True when some OnCanStartInteraction member returns false; with no subscribers it is
             // false.
-            bool canStart = CheckCanStartInteraction();
+            bool isStartVetoed = CheckStartInteractionVetoed();
             // With a valid selection it starts only if nothing vetoes it and the current input is in
             // the definition's Inputs, and it never falls through to the fallback animation.
             if (_selectedInteractableManager != null && _selectedInteractableManager.CanBeSelected)
             {
-                if (!canStart && CheckSelectedInteractableInteraction()) TryStartInteraction();
+                if (!isStartVetoed && CheckSelectedInteractableInteraction()) TryStartInteraction();
                 return;
             }
-            if (canStart)
+            if (isStartVetoed)
             {
                 TryStartInteraction();
                 return;
@@ -201,7 +201,7 @@ namespace ElleLia.VF.Interaction.Logic
         {
             return CanInteract != null && CanInteract.InvokeAllMembers();
         }
-        private bool CheckCanStartInteraction()
+        private bool CheckStartInteractionVetoed()
         {
             return OnCanStartInteraction != null && !OnCanStartInteraction.InvokeAllMembers();
         }

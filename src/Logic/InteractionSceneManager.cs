@@ -17,9 +17,9 @@ namespace ElleLia.VF.Interaction.Logic
 
         public InteractionSceneConfigSO Config { get; }
 
-        public InteractionSceneManager(ISceneContainer p_container, InteractionSceneConfigSO p_con) : base(p_container)
+        public InteractionSceneManager(ISceneContainer p_container, InteractionSceneConfigSO p_config) : base(p_container)
         {
-            Config = p_con;
+            Config = p_config;
         }
 
         public void InitializeElement()

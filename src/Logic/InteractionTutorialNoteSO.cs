@@ -17,20 +17,20 @@ namespace ElleLia.VF.Interaction.Logic
             base.Activate(p_playerContainer);
 
             _interactionManager = p_playerContainer.GetElement<IInteractionPlayerManager>();
-            _interactionManager.OnStartInteraction += FocusModeChangedHandler;
+            _interactionManager.OnStartInteraction += InteractionStartedHandler;
         }
 
         public override void Deactivate(IObjectContainer p_playerContainer)
         {
             base.Deactivate(p_playerContainer);
 
-            _interactionManager.OnStartInteraction -= FocusModeChangedHandler;
+            _interactionManager.OnStartInteraction -= InteractionStartedHandler;
         }
 
         /// <summary>
         /// Any started interaction closes the note; the interactable and hit data are not used.
         /// </summary>
-        private void FocusModeChangedHandler(IInteractableObjectManager p_interactableManager, RaycastHit p_raycastHit)
+        private void InteractionStartedHandler(IInteractableObjectManager p_interactableManager, RaycastHit p_raycastHit)
         {
             Destroy();
         }

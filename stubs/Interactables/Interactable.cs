@@ -58,7 +58,7 @@ namespace Stubs.Interactables
         /// <summary>
         /// One use at a time; a delayed use is released by the next tick.
         /// </summary>
-        public bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hitData, out Interaction p_interaction)
+        public bool TryCreateInteraction(IInteractionObjectManager p_instigator, RaycastHit p_hitData, out Interaction p_interaction)
         {
             p_interaction = null;
             if (_interaction != null)
@@ -66,7 +66,7 @@ namespace Stubs.Interactables
                 return false;
             }
 
-            _interaction = new WorkInteraction(p_insitgator, this, _workTime) { IsDelayed = _isDelayed };
+            _interaction = new WorkInteraction(p_instigator, this, _workTime) { IsDelayed = _isDelayed };
             p_interaction = _interaction;
             return true;
         }
