@@ -20,10 +20,7 @@ namespace ElleLia.VF.Interaction
         /// Fixed panel slot; it must not collide with the slots other subcontrollers use.
         /// </summary>
         public uint InteractionUIPanelIndex => 8;
-        /// <summary>
-        /// uint.MaxValue keeps this subcontroller from matching any real definition ID.
-        /// </summary>
-        public uint InteractionDefinitionID => uint.MaxValue;
+        public uint InteractionDefinitionID => InteractionUIController.UNAVAILABLE_INTERACTION_ID;
 
         public void Initialize(UiElement p_uiElement, ISceneContainer p_container)
         {

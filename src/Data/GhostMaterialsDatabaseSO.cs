@@ -32,7 +32,7 @@ namespace ElleLia.VF.Interaction.Data
 
 
                 // A slot with no match falls back to the first element.
-                GhostMaterial material = Elements[0];//default...
+                GhostMaterial material = Elements[0];
 
                 for (int k = 0; k < Elements.Length; k++)
                 {
@@ -79,7 +79,7 @@ namespace ElleLia.VF.Interaction.Data
                 string name = p_rend.sharedMaterials[i].name.Replace(" (Instance)", "");
 
 
-                GhostMaterial material = Elements[0];//default...
+                GhostMaterial material = Elements[0];
 
                 for (int k = 0; k < Elements.Length; k++)
                 {

@@ -32,14 +32,8 @@ namespace ElleLia.VF.Interaction.Data
         /// These three hold one layer index from 0 to 31, not a bit mask, despite their names.
         /// </summary>
         [SerializeField, Range(0, 31)] private int _interactionLayerMask = INTERACTION_LAYER_ID;
-        /// <summary>
-        /// Defaults to layer 11, which is 2 plus 9.
-        /// </summary>
-        [SerializeField, Range(0, 31)] private int _interactionGhostLayerMask = IGNORE_RAYCAST_LAYER_ID + 9;
-        /// <summary>
-        /// Defaults to layer 6, which is 7 minus 1.
-        /// </summary>
-        [SerializeField, Range(0, 31)] private int _selectionLayerMask = INTERACTION_LAYER_ID - 1;
+        [SerializeField, Range(0, 31)] private int _interactionGhostLayerMask = 11;
+        [SerializeField, Range(0, 31)] private int _selectionLayerMask = 6;
 
         /// <summary>
         /// Also passed to the camera as the focus-mode transition duration.

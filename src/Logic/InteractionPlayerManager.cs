@@ -271,8 +271,7 @@ namespace ElleLia.VF.Interaction.Logic
 
         private void TryStartInteraction(bool p_fromAnimationEvent = false)
         {
-            var interactable = _selectedInteractableManager;
-            if (interactable == null || !interactable.CanBeSelected)
+            if (_selectedInteractableManager == null || !_selectedInteractableManager.CanBeSelected)
             {
                 _isInteractionRepeatable = false;
                 return;
