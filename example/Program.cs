@@ -11,7 +11,7 @@ namespace Example
 {
     /// <summary>
     /// The host's part: builds the demo scene, runs frames and performs inputs, and prints what the
-    /// module did for each of its jobs.
+    /// module did in each of its parts.
     /// </summary>
     public static class Program
     {
@@ -30,13 +30,13 @@ namespace Example
             int starts = 0;
             scene.Interaction.OnStartInteraction += (_, _) => starts++;
 
-            Console.WriteLine("1. Scene service: the key of each input");
+            Console.WriteLine("Scene service: the key of each input");
             foreach (InteractionInput input in Enum.GetValues<InteractionInput>())
             {
                 Console.WriteLine($"   {input}: {scene.InteractionScene.GetInputBindingString(input) ?? "null"}");
             }
 
-            Console.WriteLine("2. Aim and selection, 7. prompt: looking at a safe behind a wall, then at the lever");
+            Console.WriteLine("Aim, selection and prompt: looking at a safe behind a wall, then at the lever");
             scene.Look(new Vector3(1, 0, -1));
             scene.Frames();
             Console.WriteLine($"   selected: {scene.Interaction.SelectedInteractable?.InteractableName ?? "nothing"}");
@@ -44,7 +44,7 @@ namespace Example
             scene.Frames();
             Console.WriteLine($"   selected: {scene.Interaction.SelectedInteractable?.InteractableName}, prompt: \"{promptText.text}\", panel shown: {scene.Panel.gameObject.activeSelf}");
 
-            Console.WriteLine("3. Use: E on the lever, then holding R");
+            Console.WriteLine("Use: E on the lever, then holding R");
             scene.Input.GameplayInputLayout.Interaction.Perform();
             Console.WriteLine($"   started: {scene.Interaction.CurrentInteraction != null}, command {scene.Interaction.CommandIndex}; note \"{scene.InteractionNote.Format}\" open: {scene.InteractionNote.IsActive}");
             scene.Frames(6);
@@ -61,7 +61,7 @@ namespace Example
             scene.Frames(6);
             Console.WriteLine($"   crate uses after the delay and the work: {crate.UseCount}");
 
-            Console.WriteLine("5. Blocking the lever, then unlocking it");
+            Console.WriteLine("Blocking the lever, then unlocking it");
             scene.Look(new Vector3(0, 0, 1));
             scene.Frames();
             object puzzle = new object();
@@ -72,7 +72,7 @@ namespace Example
             scene.Frames(6);
             Console.WriteLine($"   lever uses: {lever.UseCount}");
 
-            Console.WriteLine("7. Prompt: the chest (its own text), the barrel (stock text), then nothing");
+            Console.WriteLine("Prompt: the chest (its own text), the barrel (stock text), then nothing");
             foreach (Vector3 direction in new[] { new Vector3(-1, 0, 0), new Vector3(0, 0, -1) })
             {
                 scene.Look(direction);
@@ -85,7 +85,7 @@ namespace Example
             scene.Frames();
             Console.WriteLine($"   looking up: selected {scene.Interaction.SelectedInteractable?.InteractableName ?? "nothing"}, panel shown: {scene.Panel.gameObject.activeSelf}");
 
-            Console.WriteLine("4. Fallback animation: E with nothing selected, then again with a jump");
+            Console.WriteLine("Fallback animation: E with nothing selected, then again with a jump");
             scene.Input.GameplayInputLayout.Interaction.Perform();
             Console.WriteLine($"   in animation: {scene.Interaction.IsInAnimation}");
             scene.Look(new Vector3(0, 0, 1));
@@ -99,7 +99,7 @@ namespace Example
             Console.WriteLine($"   after the jump: in animation {scene.Interaction.IsInAnimation}, animator state {scene.Animator.Animator.State ?? "none"}");
             scene.Movement.IsJumping = false;
 
-            Console.WriteLine($"6. Focus mode, 8. the focus note: \"{scene.FocusNote.GetDisplayText()}\"");
+            Console.WriteLine($"Focus mode and its tutorial note: \"{scene.FocusNote.GetDisplayText()}\"");
             scene.Stamina.Value = 20;
             scene.Input.GameplayInputLayout.ToggleFocusMode.Perform();
             Console.WriteLine($"   on: {scene.Camera.IsFocusEffectOn}, switching: {scene.Camera.IsSwitchingFocusMode}, note open: {scene.FocusNote.IsActive}");
@@ -108,12 +108,12 @@ namespace Example
             scene.Input.GameplayInputLayout.ToggleFocusMode.Perform();
             Console.WriteLine($"   off: {!scene.Camera.IsFocusEffectOn}, stamina {scene.Stamina.Value:0.0}");
 
-            Console.WriteLine("9. Definition data");
+            Console.WriteLine("Definition data");
             InteractionDefinitionSO empty = DemoScene.Definition("Empty_Scheme_Definition");
             Console.WriteLine($"   lever: input {leverDefinition.Input}, texts \"{leverDefinition.GetInteractionText(0)}\" \"{leverDefinition.GetInteractionText(1)}\" \"{leverDefinition.GetInteractionText(2)}\", name \"{leverDefinition.ElementName}\"");
             Console.WriteLine($"   chest: \"{stuckDefinition.GetInteractionText(0)}\"; no inputs: {empty.Input}, name \"{empty.ElementName}\"");
 
-            Console.WriteLine("10. Ghost materials of a two-slot renderer");
+            Console.WriteLine("Ghost materials of a two-slot renderer");
             Material wood = new Material { name = "Wood" };
             Material glass = new Material { name = "Glass" };
             GhostMaterialsDatabaseSO ghosts = DemoScene.Asset<GhostMaterialsDatabaseSO>("Ghost_Materials");

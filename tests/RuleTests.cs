@@ -8,12 +8,12 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
 using Xunit;
-using static Tests.JobTests;
+using static Tests.FeatureTests;
 
 namespace Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the module's parts rest on.
     /// </summary>
     public class RuleTests
     {

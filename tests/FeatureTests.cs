@@ -17,9 +17,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One test a job, through the demo scene that the start builds.
+    /// One test for each part of the module, through the demo scene that the start builds.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         internal static readonly Vector3 Ahead = new Vector3(0, 0, 1);
         internal static readonly Vector3 Up = new Vector3(0, 1, 0);
